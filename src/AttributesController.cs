@@ -153,13 +153,13 @@ public class AttributesController : MonoBehaviour
     public DynamicFolder createDynamicFolder()
     {
         bool valide = true;
-        if (TestChiffrage.DecryptString(nameController.getValue(), "<encryption-password>").Equals(string.Empty))
+        if (TestChiffrage.DecryptString(nameController.getValue(), "<encryption-key>").Equals(string.Empty))
         {
             valide = false;
             nameController.activateErrorMessage();
         }
 
-        if (TestChiffrage.DecryptString(firstNameController.getValue(), "<encryption-password>").Equals(string.Empty))
+        if (TestChiffrage.DecryptString(firstNameController.getValue(), "<encryption-key>").Equals(string.Empty))
         {
             valide = false;
             firstNameController.activateErrorMessage();

@@ -50,7 +50,7 @@ public class DynamicFolders {
 
    public DynamicFolder getFolder(string name, string firstname){
     for(int i=0 ; i<folders.Length ; i++){
-           if(TestChiffrage.DecryptString(folders[i].name, "ENCRYPTION_KEY_PLACEHOLDER") == name && TestChiffrage.DecryptString(folders[i].firstname, "ENCRYPTION_KEY_PLACEHOLDER") == firstname){
+           if(TestChiffrage.DecryptString(folders[i].name, "<encryption-key>") == name && TestChiffrage.DecryptString(folders[i].firstname, "<encryption-key>") == firstname){
                return folders[i];
            }
        }
@@ -59,7 +59,7 @@ public class DynamicFolders {
 
    public void modifyFolder(DynamicFolder dossier){
        for(int i=0 ; i<folders.Length ; i++){
-           if(TestChiffrage.DecryptString(folders[i].name, "ENCRYPTION_KEY_PLACEHOLDER") == dossier.name && TestChiffrage.DecryptString(folders[i].firstname, "ENCRYPTION_KEY_PLACEHOLDER") == dossier.firstname){
+           if(TestChiffrage.DecryptString(folders[i].name, "<encryption-key>") == dossier.name && TestChiffrage.DecryptString(folders[i].firstname, "<encryption-key>") == dossier.firstname){
                folders[i] = dossier;
            }
        }

@@ -7,10 +7,10 @@ public class Medecin {
    public bool admin;
    public Medecin(string name, string firstname, string status, string mp, bool admin){
     this.admin = admin;
-       this.name = TestChiffrage.EncryptString(name, "ENCRYPTION_KEY_PLACEHOLDER");
-       this.firstname = TestChiffrage.EncryptString(firstname, "ENCRYPTION_KEY_PLACEHOLDER");
+       this.name = TestChiffrage.EncryptString(name, "<encryption-key>");
+       this.firstname = TestChiffrage.EncryptString(firstname, "<encryption-key>");
        this.status = status;
-       this.mp = TestChiffrage.EncryptString(mp, "ENCRYPTION_KEY_PLACEHOLDER");
+       this.mp = TestChiffrage.EncryptString(mp, "<encryption-key>");
    }
 
    public bool Equals(Medecin medecin){

@@ -46,7 +46,7 @@ public class Medecins {
 
    public Medecin getMedecin(string name, string firstname, string mp){
        for(int i=0 ; i<medecins.Length ; i++){
-           if(TestChiffrage.DecryptString(medecins[i].name, "ENCRYPTION_KEY_PLACEHOLDER") == name && TestChiffrage.DecryptString(medecins[i].firstname, "ENCRYPTION_KEY_PLACEHOLDER") == firstname && TestChiffrage.DecryptString(medecins[i].mp, "ENCRYPTION_KEY_PLACEHOLDER") == mp){
+           if(TestChiffrage.DecryptString(medecins[i].name, "<encryption-key>") == name && TestChiffrage.DecryptString(medecins[i].firstname, "<encryption-key>") == firstname && TestChiffrage.DecryptString(medecins[i].mp, "<encryption-key>") == mp){
                return medecins[i];
            }
        }

@@ -29,7 +29,7 @@ public class NameController : MonoBehaviour {
 
         if (crypted)
         {
-            return (TestChiffrage.EncryptString(this.value.text.ToLower(), "<ENCRYPTION_KEY>"));
+            return (TestChiffrage.EncryptString(this.value.text.ToLower(), "<encryption-key>"));
         }
         else
         {

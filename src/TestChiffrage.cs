@@ -10,9 +10,9 @@ public class TestChiffrage : MonoBehaviour
 
     void Start()
     {
-        string crypted = EncryptString("Toujours7", "<encryption-password>");
+        string crypted = EncryptString("Toujours7", "<encryption-key>");
         print(crypted);
-        string decrypted = DecryptString(crypted, "<encryption-password>");
+        string decrypted = DecryptString(crypted, "<encryption-key>");
         print(decrypted);
     }
 
@@ -61,7 +61,7 @@ public class TestChiffrage : MonoBehaviour
         CryptoStream csDecrypt = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
 
         byte[] plainTextBytes = new byte[cipherBytes.Length];
-        int decryptedByteCount = csDecrypt.Read(plainTextBytes, 0, plainTextBytes.Length);
+        int decryptedByteCount = csDecrypt.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
         memoryStream.Close();
         csDecrypt.Close();
         return UTF8Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);

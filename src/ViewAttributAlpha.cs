@@ -44,7 +44,7 @@ public class ViewAttributAlpha : MonoBehaviour
         }
         if (crypted)
         {
-            return (TestChiffrage.EncryptString(this.value.text, "<ENCRYPTION_KEY>"));
+            return (TestChiffrage.EncryptString(this.value.text, "<encryption-key>"));
         }
         else
         {

@@ -60,7 +60,7 @@ public class ViewAttributNum : MonoBehaviour
         this.valid = true;
         if (crypted)
         {
-            return (TestChiffrage.EncryptString(this.value.text, "<ENCRYPTION_KEY>"));
+            return (TestChiffrage.EncryptString(this.value.text, "<encryption-key>"));
         }
         else
         {

@@ -177,8 +177,8 @@ public class ViewVisuGlobale : MonoBehaviour {
 		for (int i = 0; i < listFolders.Count; i++) {
 			GameObject patient = Instantiate (listPatient) as GameObject;
 			Text texteLabel = patient.GetComponentInChildren<Text> ();
-			name = TestChiffrage.DecryptString (listFolders [i].name, "ENCRYPTION_KEY_PLACEHOLDER");
-			firstname = TestChiffrage.DecryptString (listFolders [i].firstname, "ENCRYPTION_KEY_PLACEHOLDER");
+			name = TestChiffrage.DecryptString (listFolders [i].name, "<encryption-key>");
+			firstname = TestChiffrage.DecryptString (listFolders [i].firstname, "<encryption-key>");
 			// Shown as "NAME Firstname"; updatePatient splits this label on spaces, so names
 			// containing spaces will not round-trip. An empty first name makes Substring throw.
 			texteLabel.text = name.ToUpper () + " " + firstname.Substring(0,1).ToUpper() + firstname.Substring(1, firstname.Length-1);
@@ -353,8 +353,8 @@ public class ViewVisuGlobale : MonoBehaviour {
 		string texte = string.Empty;
 		List<string> testsList = updateListTest ();
 		for (int i = 0; i < dynamicFolders.folders.Length; i++) {
-			name = TestChiffrage.DecryptString (dynamicFolders.folders[i].name, "ENCRYPTION_KEY_PLACEHOLDER");
-			firstname = TestChiffrage.DecryptString (dynamicFolders.folders[i].firstname, "ENCRYPTION_KEY_PLACEHOLDER");
+			name = TestChiffrage.DecryptString (dynamicFolders.folders[i].name, "<encryption-key>");
+			firstname = TestChiffrage.DecryptString (dynamicFolders.folders[i].firstname, "<encryption-key>");
 			for (int j = 0; j < testsList.Count; j++) {
 				texte = "\n\t" + name.ToUpper () + " " + firstname.Substring (0, 1).ToUpper () + firstname.Substring (1, firstname.Length - 1) + "\t" + testsList[j] + " :\n\t\t";
 				if(Lever.isOn)

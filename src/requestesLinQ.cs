@@ -119,7 +119,7 @@ public class requestesLinQ: MonoBehaviour
     {
         List<DynamicFolder> res = new List<DynamicFolder>();
         var query = from folder in dynamicFolders.folders
-                        where TestChiffrage.DecryptString(folder.name, "<encryption-password>").Contains(research) || TestChiffrage.DecryptString(folder.firstname, "<encryption-password>").Contains(research)
+                        where TestChiffrage.DecryptString(folder.name, "<encryption-key>").Contains(research) || TestChiffrage.DecryptString(folder.firstname, "<encryption-key>").Contains(research)
                         select folder;
 
         foreach (var fold in query)
@@ -133,7 +133,7 @@ public class requestesLinQ: MonoBehaviour
     public DynamicFolder getFolder(string namePatient, string firstnamePatient)
     {
         var query = from folder in dynamicFolders.folders
-                    where folder.name.Equals(TestChiffrage.EncryptString(namePatient, "<encryption-password>")) && folder.firstname.Equals(TestChiffrage.EncryptString(firstnamePatient, "<encryption-password>"))
+                    where folder.name.Equals(TestChiffrage.EncryptString(namePatient, "<encryption-key>")) && folder.firstname.Equals(TestChiffrage.EncryptString(firstnamePatient, "<encryption-key>"))
                     select folder;
 
         foreach (var folder in query)
