@@ -28,8 +28,7 @@ public static class Host
                 Assign(owner, member, argument ?? string.Empty);
                 return null;
             case "get":
-                Resolve(words[1], out owner, out member);
-                return Format(Read(owner, member));
+                return Format(Value(words[1]));
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(words[1]);
                 Engine.SetKey(key, true);
@@ -98,6 +97,13 @@ public static class Host
         else if (method.ReturnType != typeof(void))
             return Format(result);
         return null;
+    }
+
+    /// <summary>The value at the end of a dotted path, as get prints it.</summary>
+    public static object Value(string path)
+    {
+        Resolve(path, out object owner, out string member);
+        return Read(owner, member);
     }
 
     /// <summary>Walks a dotted path (with [i] indexes) down to the owner of its last member.</summary>

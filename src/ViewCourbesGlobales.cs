@@ -556,7 +556,7 @@ public class ViewCourbesGlobales : MonoBehaviour
                         // For a line y = mx + p, this solves for the x where z equals
                         // confortNormalise. Only the triangle on the outside of the band is kept.
                         float p = ((courbes[i].pos[k].z + courbes[i].pos[k + 1].z) - 2 * confortNormalise - (m * (courbes[i].pos[k + 1].x + courbes[i].pos[k].x))) / 2;
-                        float xPos0 = (confortNormalise - p) / m;
+                        float xPos0 = -p / m;
                         float aireZonePositive = Mathf.Abs(courbes[i].pos[k].x - xPos0) * (Mathf.Max(Mathf.Abs(courbes[i].pos[k].z) - confortNormalise, Mathf.Abs(0)) - Mathf.Min(Mathf.Abs(courbes[i].pos[k].z) - confortNormalise, Mathf.Abs(0))) / 2;
                         float aireZoneNegative = Mathf.Abs(xPos0 - courbes[i].pos[k + 1].x) * (Mathf.Max(Mathf.Abs(0), Mathf.Abs(courbes[i].pos[k + 1].z) - confortNormalise) - Mathf.Min(Mathf.Abs(0), Mathf.Abs(courbes[i].pos[k + 1].z) - confortNormalise)) / 2;
 

@@ -104,6 +104,8 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
+
+        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Animator : Behaviour
