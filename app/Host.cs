@@ -9,7 +9,7 @@ using UnityEngine;
 
 public static class Host
 {
-    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     /// <summary>Runs one command; returns what it prints, or null.</summary>
     public static string Execute(string line)

@@ -11,9 +11,16 @@ public static class Program
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
         {
-            string output = Host.Execute(line);
-            if (output != null)
-                Console.WriteLine(output);
+            try
+            {
+                string output = Host.Execute(line);
+                if (output != null)
+                    Console.WriteLine(output);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
         }
     }
 }
