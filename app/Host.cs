@@ -82,21 +82,20 @@ public static class Host
         string name = target.Substring(dot + 1);
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(m => m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1));
-        object result;
+        object result = null;
         try
         {
             result = method.Invoke(component, argument == null ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) });
+            if (result is IEnumerator routine)
+                ((MonoBehaviour)component).StartCoroutine(routine);
         }
         catch (TargetInvocationException e)
         {
             Engine.Log(e);
-            return null;
         }
-        if (result is IEnumerator routine)
-            ((MonoBehaviour)component).StartCoroutine(routine);
-        else if (method.ReturnType != typeof(void))
-            return Format(result);
-        return null;
+        // A click is handled within a frame, which then runs to its end.
+        Engine.Frame();
+        return method.ReturnType == typeof(void) || result is IEnumerator ? null : Format(result);
     }
 
     /// <summary>The value at the end of a dotted path, as get prints it.</summary>

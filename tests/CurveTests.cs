@@ -15,10 +15,10 @@ public class CurveTests : PatientTest
         Walk(0.2f);
         Run("call MenuController.activateCourbe");
 
-        Assert.Equal("19.77 cm", Get("ViewCourbe.ampli.text"));
+        Assert.Equal("20 cm", Get("ViewCourbe.ampli.text"));
         Assert.Equal("2", Get("ViewCourbe.frequ.text"));
-        Assert.Equal("69.99 cm²", Get("ViewCourbe.aire.text"));
-        Assert.Equal("17.47 cm²", Get("ViewCourbe.lePetitDernier.text"));
+        Assert.Equal("70 cm²", Get("ViewCourbe.aire.text"));
+        Assert.Equal("17.88 cm²", Get("ViewCourbe.lePetitDernier.text"));
         Run("call ViewCourbe.swicthVue", "call ViewCourbe.draw");
         Assert.Equal("Pas disponible pour cette vue", Get("ViewCourbe.ampli.text"));
 
@@ -72,7 +72,7 @@ public class CurveRuleTests : SceneTest
 {
     Courbe Path(params Vector3[] points)
     {
-        Courbe courbe = ((GameObject)Host.Value("MenuController.gameObject")).GetComponent<Courbe>();
+        Courbe courbe = Script<Courbe>();
         typeof(Courbe).GetField("pos", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(courbe, new List<Vector3>(points));
         courbe.setTimes(1, 0, 0, 0, 0);
         return courbe;

@@ -38,6 +38,9 @@ public abstract class SceneTest : IDisposable
 
     protected string Get(string path) => Host.Execute("get " + path);
 
+    /// <summary>The Menu object's script of that type.</summary>
+    protected T Script<T>() => ((GameObject)Host.Value("MenuController.gameObject")).GetComponent<T>();
+
     protected string SignIn(string name = "admin", string firstName = "admin", string password = "ADMIN_PASSWORD_PLACEHOLDER") => Run(
         "call MenuController.activateSignInMedecin",
         "set ViewSignInMedecin.name.text " + name,

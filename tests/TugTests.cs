@@ -27,7 +27,7 @@ public abstract class PatientTest : SceneTest
     protected void Walk(float sway = 0)
     {
         Run("walk 0,1.6,0 1", $"walk 1.75,1.6,{sway} 1.5", "walk 3.5,1.6,0 1.5", "set TugControllerAuto.playerTransform.eulerAngles 0,180,0", "wait 0.5",
-            $"walk 1.75,1.6,{-sway} 1.5", "walk 0,1.6,0 1.5", "walk 0,0.8,0 1", "wait 0.1");
+            $"walk 1.75,1.6,{-sway} 1.5", "walk 0,1.6,0 1.5", "set TugControllerAuto.playerTransform.eulerAngles 0,0,0", "walk 0,0.8,0 1", "wait 0.1");
     }
 
     protected string Saved() => File.ReadAllText(Path.Combine(data, "dossiers.json"));
