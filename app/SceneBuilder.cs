@@ -170,7 +170,7 @@ public static class SceneBuilder
         Get<DoorController>(door).doorAnimator = Get<Animator>(door);
         door.SetActive(false);
 
-        GameObject terrain = Prefab("Terrain");
+        GameObject terrain = Make("Terrain", null);
         GameObject edge = Make("Terrain edge", terrain.transform, typeof(BoxCollider), typeof(infiniteTerrain));
         edge.transform.localPosition = new Vector3(150, 0, 0);
         Get<BoxCollider>(edge).isTrigger = true;
@@ -257,7 +257,7 @@ public static class SceneBuilder
         attributes.attributName = Prefab("Attribut nom", typeof(RectTransform), typeof(NameController));
         attributes.attributAlphaGO = Prefab("Attribut alphanumerique", typeof(RectTransform), typeof(ViewAttributAlpha));
         attributes.attributNumGO = Prefab("Attribut numerique", typeof(RectTransform), typeof(ViewAttributNum));
-        GameObject patientRow = Prefab("Patient", typeof(RectTransform), typeof(Toggle));
+        GameObject patientRow = Make("Patient", null, typeof(RectTransform), typeof(Toggle));
         Get<Toggle>(patientRow).isOn = true;
         Make("Patient label", patientRow.transform, typeof(RectTransform), typeof(Text));
         Engine.MakePrefab(patientRow);

@@ -67,21 +67,13 @@ public class CurveTests : PatientTest
     }
 }
 
-/// <summary>Courbe's measures on paths set by hand, every sample in the stand-up phase.</summary>
+/// <summary>Courbe's measures on paths set by hand.</summary>
 public class CurveRuleTests : SceneTest
 {
-    Courbe Path(params Vector3[] points)
-    {
-        Courbe courbe = Script<Courbe>();
-        typeof(Courbe).GetField("pos", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(courbe, new List<Vector3>(points));
-        courbe.setTimes(1, 0, 0, 0, 0);
-        return courbe;
-    }
-
     [Fact]
     public void A_path_crossing_zero_counts_both_triangles()
     {
-        Courbe courbe = Path(new Vector3(0, 0, 0.1f), new Vector3(1, 0, -0.1f), new Vector3(2, 0, -0.1f));
+        Courbe courbe = CurveOf(new Vector3(0, 0, 0.1f), new Vector3(1, 0, -0.1f), new Vector3(2, 0, -0.1f));
 
         Assert.Equal(0.05f + 0.1f, courbe.getAire(), 4);
         Assert.Equal(0f, courbe.getAireConfort(), 4);
@@ -92,7 +84,7 @@ public class CurveRuleTests : SceneTest
     [Fact]
     public void Only_the_part_outside_the_band_counts_and_each_exit_once()
     {
-        Courbe courbe = Path(new Vector3(0, 0, 0), new Vector3(1, 0, 0.3f), new Vector3(2, 0, 0.3f), new Vector3(3, 0, 0), new Vector3(4, 0, 0.3f), new Vector3(5, 0, 0));
+        Courbe courbe = CurveOf(new Vector3(0, 0, 0), new Vector3(1, 0, 0.3f), new Vector3(2, 0, 0.3f), new Vector3(3, 0, 0), new Vector3(4, 0, 0.3f), new Vector3(5, 0, 0));
 
         Assert.Equal(0.2f + 4 * 0.2f / 3, courbe.getAireConfort(), 4);
         Assert.Equal(2, courbe.getFrequence());
@@ -102,7 +94,7 @@ public class CurveRuleTests : SceneTest
     [Fact]
     public void A_phase_turned_off_is_left_out()
     {
-        Courbe courbe = Path(new Vector3(0, 0, 0.2f), new Vector3(1, 0, 0.2f), new Vector3(2, 0, 0.2f));
+        Courbe courbe = CurveOf(new Vector3(0, 0, 0.2f), new Vector3(1, 0, 0.2f), new Vector3(2, 0, 0.2f));
         courbe.lever.isOn = false;
 
         Assert.Equal(0f, courbe.getAire());

@@ -33,10 +33,7 @@ public class OptionTests : SceneTest
     [Fact]
     public void The_comfort_band_and_the_replay_rate_follow_the_confirmed_options()
     {
-        Courbe courbe = Script<Courbe>();
-        typeof(Courbe).GetField("pos", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(courbe, new List<Vector3> { new Vector3(0, 0, 0.2f), new Vector3(1, 0, 0.2f), new Vector3(2, 0, 0.2f) });
-        courbe.setTimes(1, 0, 0, 0, 0);
+        Courbe courbe = CurveOf(new Vector3(0, 0, 0.2f), new Vector3(1, 0, 0.2f), new Vector3(2, 0, 0.2f));
         Assert.Equal(0.2f, courbe.getAireConfort(), 4);
 
         Change(60, 5, 0, 10);

@@ -38,6 +38,16 @@ public abstract class SceneTest : IDisposable
 
     protected string Get(string path) => Host.Execute("get " + path);
 
+    /// <summary>Courbe with that recorded path, every sample in the stand-up phase.</summary>
+    protected Courbe CurveOf(params Vector3[] points)
+    {
+        Courbe courbe = Script<Courbe>();
+        typeof(Courbe).GetField("pos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(courbe, new System.Collections.Generic.List<Vector3>(points));
+        courbe.setTimes(1, 0, 0, 0, 0);
+        return courbe;
+    }
+
     /// <summary>The Menu object's script of that type.</summary>
     protected T Script<T>() => ((GameObject)Host.Value("MenuController.gameObject")).GetComponent<T>();
 

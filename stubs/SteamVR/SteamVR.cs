@@ -57,16 +57,20 @@ public static class SteamVR_TrackedCamera
 
     public class CameraSource
     {
-        int users;
         public bool hasCamera => true;
         public bool hasTracking => true;
         public Texture2D texture { get; } = new Texture2D(640, 480);
         public Bounds frameBounds => new Bounds { uMin = 0, uMax = 1, vMin = 0, vMax = 1 };
         public Pose transform { get; } = new Pose();
 
-        public void Acquire() => users++;
+        /// <summary>The stand-in camera needs no device to be held.</summary>
+        public void Acquire()
+        {
+        }
 
-        public void Release() => users--;
+        public void Release()
+        {
+        }
     }
 
     static readonly CameraSource[] sources = { new CameraSource(), new CameraSource() };
