@@ -409,8 +409,8 @@ public class MenuController : MonoBehaviour {
         }
         cameraMenu.SetActive(true);
         cameraVR.SetActive(false);
-        // Each criterion turns on one toggle of a pair (1/2, 4/5, 7/8, 10/11, 13/14); the other
-        // toggle is not cleared here.
+        // Each criterion sets both toggles of its pair (1/2, 4/5, 7/8, 10/11, 13/14): the first
+        // to the criterion, the second to its opposite.
         if (viewChoiceTest.toggleGrille.isOn) {
             // With no recorded curve there is nothing to draw or replay, so both buttons are
             // disabled; activateChoiceTest re-enables them.
@@ -424,31 +424,16 @@ public class MenuController : MonoBehaviour {
             viewGrill.T3.text = (Mathf.Floor(T3 * 100) / 100).ToString() + " s";
             viewGrill.T4.text = (Mathf.Floor(T4 * 100) / 100).ToString() + " s";
             viewGrill.T5.text = (Mathf.Floor(T5 * 100) / 100).ToString() + " s";
-            if (standUp) {
-                viewGrill.toggle1.isOn = true;
-            } else {
-                viewGrill.toggle2.isOn = true;
-            }
-            if (passBy31) {
-                viewGrill.toggle4.isOn = true;
-            } else {
-                viewGrill.toggle5.isOn = true;
-            }
-            if (turn) {
-                viewGrill.toggle7.isOn = true;
-            } else {
-                viewGrill.toggle8.isOn = true;
-            }
-            if (passBy32) {
-                viewGrill.toggle10.isOn = true;
-            } else {
-                viewGrill.toggle11.isOn = true;
-            }
-            if (endTest) {
-                viewGrill.toggle13.isOn = true;
-            } else {
-                viewGrill.toggle14.isOn = true;
-            }
+            viewGrill.toggle1.isOn = standUp;
+            viewGrill.toggle2.isOn = !standUp;
+            viewGrill.toggle4.isOn = passBy31;
+            viewGrill.toggle5.isOn = !passBy31;
+            viewGrill.toggle7.isOn = turn;
+            viewGrill.toggle8.isOn = !turn;
+            viewGrill.toggle10.isOn = passBy32;
+            viewGrill.toggle11.isOn = !passBy32;
+            viewGrill.toggle13.isOn = endTest;
+            viewGrill.toggle14.isOn = !endTest;
         } else {
             choiceTest.SetActive(true);
         }

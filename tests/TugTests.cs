@@ -102,11 +102,15 @@ public class TugTests : PatientTest
     public void Escape_ends_the_walk_with_9999_and_the_steps_not_met()
     {
         Calibrate();
+        StartTest(0);
+        Walk();
+        Run("call MenuController.activateChoiceTestEndTest false");
         StartTest(3);
         Run("walk 0,1.2,0 0.5", "key Escape", "wait 0.1");
 
         Assert.Equal("9999 s", Get("ViewGrill.temps.text"));
         Assert.Equal("0", Get("ViewGrill.score.text"));
+        Assert.Equal("False", Get("ViewGrill.toggle1.isOn"));
         Assert.Equal("True", Get("ViewGrill.toggle2.isOn"));
         Assert.Equal("True", Get("ViewGrill.toggle14.isOn"));
         Assert.Equal("False", Get("TugControllerAuto.enabled"));
