@@ -459,6 +459,8 @@ public class MenuController : MonoBehaviour {
         cameraVR.SetActive(false);
         choiceTest.SetActive(true);
         audioCube.reset();
+        courbeDrawer.enabled = false;
+        courbeDrawer.StopAllCoroutines();
     }
 
     public void activateChoiceTest() {

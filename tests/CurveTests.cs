@@ -37,11 +37,11 @@ public class CurveTests : PatientTest
         Calibrate();
         StartTest(0);
         Walk();
-        Run("call MenuController.replay", "call ReplayController.setPlay", "wait 4");
+        Run("call MenuController.replay", "call ReplayController.setPlay", "wait 2");
         Assert.Equal("2", Get("ReplayController.point.Count"));
         Assert.InRange(float.Parse(Get("ReplayController.slider.value")), 0.3f, 0.7f);
 
-        Run("wait 14");
+        Run("wait 7");
 
         Assert.Equal("5", Get("ReplayController.point.Count"));
         for (int i = 0; i < 5; i++)

@@ -78,6 +78,8 @@ public class TugTests : PatientTest
         Assert.Equal("2.98 s", Get("ViewGrill.T2.text"));
         Assert.Equal("8.25 s", Get("ViewGrill.temps.text"));
         Assert.Equal("5", Get("ViewGrill.score.text"));
+        // The curve is recorded once, at 30 points a second, for the 8.25 s of the walk.
+        Assert.InRange(int.Parse(Get("Courbe.pos.Count")), 8.25 * 30 - 3, 8.25 * 30 + 3);
     }
 
     [Fact]
