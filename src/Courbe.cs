@@ -654,11 +654,12 @@ public class Courbe : MonoBehaviour
                 else
                 {
                     float a = (pos[i + 1].z - pos[i].z) / (pos[i + 1].x - pos[i].x);
-                    // On a crossing of the band edge, n is where the line reaches hConfort, and
+                    // On a crossing of the band edge, n is where the line reaches the edge on the
+                    // side of the sample outside the band (hConfort or -hConfort), and
                     // only the triangle on the side that is outside the band is added: c when the
                     // first sample is outside, d otherwise.
                     float b = (pos[i].z + pos[i + 1].z - 2 * hConfort - a * (pos[i + 1].x + pos[i].x)) / 2;
-                    float n = -b / a;
+                    float n = ((Mathf.Abs(pos[i].z) - hConfort >= 0 ? Mathf.Sign(pos[i].z) : Mathf.Sign(pos[i + 1].z)) * hConfort - hConfort - b) / a;
                     float c = Mathf.Abs(pos[i].x - n) * (Mathf.Max(Mathf.Abs(pos[i].z) - hConfort, 0) - Mathf.Min(Mathf.Abs(pos[i].z) - hConfort, 0)) / 2;
                     float d = Mathf.Abs(n - pos[i + 1].x) * (Mathf.Max(0, Mathf.Abs(pos[i + 1].z) - hConfort) - Mathf.Min(0, Mathf.Abs(pos[i + 1].z) - hConfort)) / 2;
                     if (Mathf.Abs(pos[i].z) - hConfort >= 0)
@@ -688,7 +689,7 @@ public class Courbe : MonoBehaviour
                 {
                     float a = (pos[i + 1].z - pos[i].z) / (pos[i + 1].x - pos[i].x);
                     float b = (pos[i].z + pos[i + 1].z - 2 * hConfort - a * (pos[i + 1].x + pos[i].x)) / 2;
-                    float n = -b / a;
+                    float n = ((Mathf.Abs(pos[i].z) - hConfort >= 0 ? Mathf.Sign(pos[i].z) : Mathf.Sign(pos[i + 1].z)) * hConfort - hConfort - b) / a;
                     float c = Mathf.Abs(pos[i].x - n) * (Mathf.Max(Mathf.Abs(pos[i].z) - hConfort, 0) - Mathf.Min(Mathf.Abs(pos[i].z) - hConfort, 0)) / 2;
                     float d = Mathf.Abs(n - pos[i + 1].x) * (Mathf.Max(0, Mathf.Abs(pos[i + 1].z) - hConfort) - Mathf.Min(0, Mathf.Abs(pos[i + 1].z) - hConfort)) / 2;
                     if (Mathf.Abs(pos[i].z) - hConfort >= 0)
@@ -717,7 +718,7 @@ public class Courbe : MonoBehaviour
                 {
                     float a = (pos[i + 1].z - pos[i].z) / (pos[i + 1].x - pos[i].x);
                     float b = (pos[i].z + pos[i + 1].z - 2 * hConfort - a * (pos[i + 1].x + pos[i].x)) / 2;
-                    float n = -b / a;
+                    float n = ((Mathf.Abs(pos[i].z) - hConfort >= 0 ? Mathf.Sign(pos[i].z) : Mathf.Sign(pos[i + 1].z)) * hConfort - hConfort - b) / a;
                     float c = Mathf.Abs(pos[i].x - n) * (Mathf.Max(Mathf.Abs(pos[i].z) - hConfort, 0) - Mathf.Min(Mathf.Abs(pos[i].z) - hConfort, 0)) / 2;
                     float d = Mathf.Abs(n - pos[i + 1].x) * (Mathf.Max(0, Mathf.Abs(pos[i + 1].z) - hConfort) - Mathf.Min(0, Mathf.Abs(pos[i + 1].z) - hConfort)) / 2;
                     if (Mathf.Abs(pos[i].z) - hConfort >= 0)
@@ -746,7 +747,7 @@ public class Courbe : MonoBehaviour
                 {
                     float a = (pos[i + 1].z - pos[i].z) / (pos[i + 1].x - pos[i].x);
                     float b = (pos[i].z + pos[i + 1].z - 2 * hConfort - a * (pos[i + 1].x + pos[i].x)) / 2;
-                    float n = -b / a;
+                    float n = ((Mathf.Abs(pos[i].z) - hConfort >= 0 ? Mathf.Sign(pos[i].z) : Mathf.Sign(pos[i + 1].z)) * hConfort - hConfort - b) / a;
                     float c = Mathf.Abs(pos[i].x - n) * (Mathf.Max(Mathf.Abs(pos[i].z) - hConfort, 0) - Mathf.Min(Mathf.Abs(pos[i].z) - hConfort, 0)) / 2;
                     float d = Mathf.Abs(n - pos[i + 1].x) * (Mathf.Max(0, Mathf.Abs(pos[i + 1].z) - hConfort) - Mathf.Min(0, Mathf.Abs(pos[i + 1].z) - hConfort)) / 2;
                     if (Mathf.Abs(pos[i].z) - hConfort >= 0)
@@ -775,7 +776,7 @@ public class Courbe : MonoBehaviour
                 {
                     float a = (pos[i + 1].z - pos[i].z) / (pos[i + 1].x - pos[i].x);
                     float b = (pos[i].z + pos[i + 1].z - 2 * hConfort - a * (pos[i + 1].x + pos[i].x)) / 2;
-                    float n = -b / a;
+                    float n = ((Mathf.Abs(pos[i].z) - hConfort >= 0 ? Mathf.Sign(pos[i].z) : Mathf.Sign(pos[i + 1].z)) * hConfort - hConfort - b) / a;
                     float c = Mathf.Abs(pos[i].x - n) * (Mathf.Max(Mathf.Abs(pos[i].z) - hConfort, 0) - Mathf.Min(Mathf.Abs(pos[i].z) - hConfort, 0)) / 2;
                     float d = Mathf.Abs(n - pos[i + 1].x) * (Mathf.Max(0, Mathf.Abs(pos[i + 1].z) - hConfort) - Mathf.Min(0, Mathf.Abs(pos[i + 1].z) - hConfort)) / 2;
                     if (Mathf.Abs(pos[i].z) - hConfort >= 0)

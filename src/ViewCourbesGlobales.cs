@@ -553,10 +553,11 @@ public class ViewCourbesGlobales : MonoBehaviour
                     { //sinon on calcul les 2 petites zones
                         //y = mx + p
                         float m = (courbes[i].pos[k + 1].z - courbes[i].pos[k].z) / (courbes[i].pos[k + 1].x - courbes[i].pos[k].x);
-                        // For a line y = mx + p, this solves for the x where z equals
-                        // confortNormalise. Only the triangle on the outside of the band is kept.
+                        // For a line y = mx + p, this solves for the x where z reaches the band edge
+                        // on the side of the point outside the band (confortNormalise or
+                        // -confortNormalise). Only the triangle on the outside of the band is kept.
                         float p = ((courbes[i].pos[k].z + courbes[i].pos[k + 1].z) - 2 * confortNormalise - (m * (courbes[i].pos[k + 1].x + courbes[i].pos[k].x))) / 2;
-                        float xPos0 = -p / m;
+                        float xPos0 = ((Mathf.Abs(courbes[i].pos[k].z) - confortNormalise >= 0 ? Mathf.Sign(courbes[i].pos[k].z) : Mathf.Sign(courbes[i].pos[k + 1].z)) * confortNormalise - confortNormalise - p) / m;
                         float aireZonePositive = Mathf.Abs(courbes[i].pos[k].x - xPos0) * (Mathf.Max(Mathf.Abs(courbes[i].pos[k].z) - confortNormalise, Mathf.Abs(0)) - Mathf.Min(Mathf.Abs(courbes[i].pos[k].z) - confortNormalise, Mathf.Abs(0))) / 2;
                         float aireZoneNegative = Mathf.Abs(xPos0 - courbes[i].pos[k + 1].x) * (Mathf.Max(Mathf.Abs(0), Mathf.Abs(courbes[i].pos[k + 1].z) - confortNormalise) - Mathf.Min(Mathf.Abs(0), Mathf.Abs(courbes[i].pos[k + 1].z) - confortNormalise)) / 2;
 

@@ -18,7 +18,8 @@ public class CurveTests : PatientTest
         Assert.Equal("20 cm", Get("ViewCourbe.ampli.text"));
         Assert.Equal("2", Get("ViewCourbe.frequ.text"));
         Assert.Equal("70 cm²", Get("ViewCourbe.aire.text"));
-        Assert.Equal("17.88 cm²", Get("ViewCourbe.lePetitDernier.text"));
+        // By hand 17.5: each way, two triangles 0.875 m long and 0.1 m outside the band; the samples miss the peak and the figure is floored.
+        Assert.Equal("17.49 cm²", Get("ViewCourbe.lePetitDernier.text"));
         Run("call ViewCourbe.swicthVue", "call ViewCourbe.draw");
         Assert.Equal("Pas disponible pour cette vue", Get("ViewCourbe.ampli.text"));
 
@@ -84,11 +85,15 @@ public class CurveRuleTests : SceneTest
     [Fact]
     public void Only_the_part_outside_the_band_counts_and_each_exit_once()
     {
-        Courbe courbe = CurveOf(new Vector3(0, 0, 0), new Vector3(1, 0, 0.3f), new Vector3(2, 0, 0.3f), new Vector3(3, 0, 0), new Vector3(4, 0, 0.3f), new Vector3(5, 0, 0));
+        // The band is two-sided: a path and its mirror image leave it by the same area.
+        foreach (float side in new[] { 1f, -1f })
+        {
+            Courbe courbe = CurveOf(new Vector3(0, 0, 0), new Vector3(1, 0, 0.3f * side), new Vector3(2, 0, 0.3f * side), new Vector3(3, 0, 0), new Vector3(4, 0, 0.3f * side), new Vector3(5, 0, 0));
 
-        Assert.Equal(0.2f + 4 * 0.2f / 3, courbe.getAireConfort(), 4);
-        Assert.Equal(2, courbe.getFrequence());
-        Assert.Equal(0.3f, courbe.getAmpliMax(), 4);
+            Assert.Equal(0.2f + 4 * 0.2f / 3, courbe.getAireConfort(), 4);
+            Assert.Equal(2, courbe.getFrequence());
+            Assert.Equal(0.3f, courbe.getAmpliMax(), 4);
+        }
     }
 
     [Fact]
