@@ -117,6 +117,7 @@ public class requestesLinQ: MonoBehaviour
 
     public List<DynamicFolder> searchFolder(string research)
     {
+        research = research.ToLower();
         List<DynamicFolder> res = new List<DynamicFolder>();
         var query = from folder in dynamicFolders.folders
                         where TestChiffrage.DecryptString(folder.name, "<encryption-key>").Contains(research) || TestChiffrage.DecryptString(folder.firstname, "<encryption-key>").Contains(research)

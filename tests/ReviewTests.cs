@@ -32,6 +32,8 @@ public class ReviewTests : ReviewTest
     {
         Run("set ViewVisuGlobale.barreRecherche.text upo", "call ViewVisuGlobale.searchPatient");
         Assert.Equal("1", Get("ViewVisuGlobale.Content.childCount"));
+        Run("set ViewVisuGlobale.barreRecherche.text DUPo", "call ViewVisuGlobale.searchPatient");
+        Assert.Equal("1", Get("ViewVisuGlobale.Content.childCount"));
         Run("set ViewVisuGlobale.barreRecherche.text", "call ViewVisuGlobale.searchPatient",
             "set ViewVisuGlobale.SupToggle.isOn true", "set ViewVisuGlobale.SupInput.text 11",
             "set ViewVisuGlobale.InfToggle.isOn true", "set ViewVisuGlobale.InfInput.text 9", "call ViewVisuGlobale.makeStatistic");
