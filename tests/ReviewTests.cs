@@ -32,8 +32,6 @@ public class ReviewTests : ReviewTest
     {
         Run("set ViewVisuGlobale.barreRecherche.text upo", "call ViewVisuGlobale.searchPatient");
         Assert.Equal("1", Get("ViewVisuGlobale.Content.childCount"));
-        Run("set ViewVisuGlobale.barreRecherche.text DUPo", "call ViewVisuGlobale.searchPatient");
-        Assert.Equal("1", Get("ViewVisuGlobale.Content.childCount"));
         Run("set ViewVisuGlobale.barreRecherche.text", "call ViewVisuGlobale.searchPatient",
             "set ViewVisuGlobale.SupToggle.isOn true", "set ViewVisuGlobale.SupInput.text 11",
             "set ViewVisuGlobale.InfToggle.isOn true", "set ViewVisuGlobale.InfInput.text 9", "call ViewVisuGlobale.makeStatistic");
@@ -116,6 +114,7 @@ public class ReviewRuleTests : ReviewTest
     {
         Assert.Single(Linq.searchFolder("art"));
         Assert.Single(Linq.searchFolder("jea"));
+        Assert.Single(Linq.searchFolder("DUPo"));
         Assert.Equal(2, Linq.searchFolder("").Count);
         Assert.Empty(Linq.searchFolder("zz"));
     }
