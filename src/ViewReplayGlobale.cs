@@ -187,8 +187,7 @@ public class ViewReplayGlobale : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// maxLength is never reset, so it keeps the largest length seen since the component was
-	/// created.
+	/// maxLength is set back to 0 by replay, so it keeps the largest length of the walks replayed.
 	/// </summary>
 	public void getMaxPos(List<Times> times) {
 		for (int i = 0; i < times.Count; i++) {
@@ -221,6 +220,7 @@ public class ViewReplayGlobale : MonoBehaviour {
 		else if (visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty && visuGlobale.InfInput.text != string.Empty) {
 			alltimes = linq.getPosInfSup(listTest, listEtape, float.Parse(visuGlobale.SupInput.text), float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
 		}
+		maxLength = 0;
 		getMaxPos(alltimes);
 
 		// Set before any coroutine starts, so none of them can reach the finish check with a stale

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Two patients' saved results: Dupont TUG classique 10 s and 14 s, TUG Porte 12 s; Martin TUG classique 8 s.</summary>
+/// <summary>Two patients' saved results: Dupont TUG classique 10 s and 14 s (a path twice as long), TUG Porte 12 s; Martin TUG classique 8 s.</summary>
 public abstract class ReviewTest : SceneTest
 {
     protected ReviewTest()
@@ -14,7 +14,7 @@ public abstract class ReviewTest : SceneTest
             new DynamicFolder(TestChiffrage.EncryptString(name, "<encryption-key>"), TestChiffrage.EncryptString(firstName, "<encryption-key>"));
         DynamicFolder dupont = Folder("dupont", "jean");
         dupont.addScore("TUG classique", 1, 3, 1, 3, 2, 10, "admin", "admin", Vector3.zero, path);
-        dupont.addScore("TUG classique", 2, 4, 2, 4, 2, 14, "admin", "admin", Vector3.zero, path);
+        dupont.addScore("TUG classique", 2, 4, 2, 4, 2, 14, "admin", "admin", Vector3.zero, path.Concat(path).ToArray());
         dupont.addScore("TUG Porte", 2, 4, 1, 3, 2, 12, "admin", "admin", new Vector3(20, 0.8f, 0), path);
         DynamicFolder martin = Folder("martin", "paul");
         martin.addScore("TUG classique", 1, 2, 1, 2, 2, 8, "admin", "admin", Vector3.zero, path);
@@ -72,6 +72,9 @@ public class ReviewTests : ReviewTest
 
         Assert.Equal("15", Get("ViewReplayGlobale.point.Count"));
         Assert.Equal("True", Get("ViewReplayGlobale.playEnd"));
+        // Replayed again without the longest walk, the slider follows the longest of the shorter ones.
+        Run("set ViewVisuGlobale.InfToggle.isOn true", "set ViewVisuGlobale.InfInput.text 11", "call ViewReplayGlobale.setPlay", "wait 0.5");
+        Assert.True(float.Parse(Get("ViewReplayGlobale.slider.value")) > 0.1f);
         Run("call MenuController.deactiveReplayGlobalVisu");
         Assert.Equal("True", Get("MenuController.visuGlobale.activeSelf"));
     }
