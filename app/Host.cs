@@ -70,10 +70,14 @@ public static class Host
         }
     }
 
-    /// <summary>The scene's first component of that type name: the Menu object's when it has one.</summary>
-    static Component Find(string typeName) =>
-        Engine.sceneObjects.SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == typeName)
-        ?? throw new ArgumentException("no component " + typeName + " in the scene");
+    /// <summary>The scene's first component of that type name (the Menu object's when it has one), or with Type[i] its i-th, in scene order.</summary>
+    static Component Find(string typeName)
+    {
+        string[] parts = typeName.Split('[', ']');
+        return Engine.sceneObjects.SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == parts[0])
+            .ElementAtOrDefault(parts.Length > 1 ? int.Parse(parts[1]) : 0)
+            ?? throw new ArgumentException("no component " + typeName + " in the scene");
+    }
 
     static string Call(string target, string argument)
     {

@@ -56,17 +56,11 @@ public class DeviceTests : SceneTest
     [Fact]
     public void A_thrown_object_leaves_with_the_controller_velocity_and_is_removed_later()
     {
-        Run("trigger down", "wait 0.5");
-        GameObject thrown = (GameObject)Host.Value("SteamVR_TestThrow.joint.gameObject");
+        Run("trigger down", "wait 0.5", "trigger up 0,0,5");
 
-        Run("trigger up 0,0,5");
-
-        Vector3 velocity = thrown.GetComponent<Rigidbody>().velocity;
-        Assert.Equal(5f, velocity.x, 4);
-        Assert.Equal(0f, velocity.z, 4);
-        Assert.Contains(thrown, Engine.sceneObjects);
+        Assert.Equal("(5.00, 0.00, 0.00)", Get("Rigidbody[1].velocity"));
         Run("wait 15.1");
-        Assert.DoesNotContain(thrown, Engine.sceneObjects);
+        Assert.Throws<System.ArgumentException>(() => Get("Rigidbody[1].velocity"));
         Assert.Equal("(1.00, 0.75, 1.00)", Get("SteamVR_TestTrackedCamera.target.localScale"));
     }
 
