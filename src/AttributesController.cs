@@ -214,6 +214,8 @@ public class AttributesController : MonoBehaviour
     {
         listNomAttributAlpha = new List<string>();
         listNomAttributNum = new List<string>();
+        listCryptedAlpha = new List<bool>();
+        listCryptedNum = new List<bool>();
         for (int i = 0; i < listAttributDatabase.attributsAlpha.Length; i++)
         {
             listNomAttributAlpha.Add(listAttributDatabase.attributsAlpha[i]);

@@ -31,8 +31,8 @@ public class DynamicFolders {
    }
 
    public bool Contains(DynamicFolder folder){
-       for(int i=0 ; i<folders.Length ; i++) {
-           if(folders[i].Equals(folder)){
+       for(int i=0 ; i<listFolder.Count ; i++) {
+           if(listFolder[i].Equals(folder)){
                Debug.Log("Ce dossier est déjà créé");
                return true;
            }
@@ -59,8 +59,9 @@ public class DynamicFolders {
 
    public void modifyFolder(DynamicFolder dossier){
        for(int i=0 ; i<folders.Length ; i++){
-           if(TestChiffrage.DecryptString(folders[i].name, "<encryption-key>") == dossier.name && TestChiffrage.DecryptString(folders[i].firstname, "<encryption-key>") == dossier.firstname){
+           if(folders[i].Equals(dossier)){
                folders[i] = dossier;
+               listFolder[i] = dossier;
            }
        }
    }

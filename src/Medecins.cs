@@ -21,14 +21,15 @@ public class Medecins {
 
 
    public void initialize(){
+       listMedecins = new List<Medecin>();
        for(int i=0 ; i<medecins.Length ; i++) {
            listMedecins.Add(medecins[i]);
        }
    }
 
    public bool Contains(Medecin medecin){
-       for(int i=0 ; i<medecins.Length ; i++) {
-           if(medecins[i].Equals(medecin)){
+       for(int i=0 ; i<listMedecins.Count ; i++) {
+           if(listMedecins[i].Equals(medecin)){
                Debug.Log("Ce dossier est déjà créé");
                return true;
            }
