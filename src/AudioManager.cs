@@ -82,7 +82,7 @@ public class AudioManager : MonoBehaviour
             test.volume = volumeMicro;
             test.clip = Microphone.Start(AudioMedecin.micro, true, 1, 44100); //résultat du code du son du micro
             test.loop = true;
-            while (!(Microphone.GetPosition(AudioMedecin.micro) > 0)) { }
+            while (!(Microphone.GetPosition(AudioMedecin.micro) > 0)) { yield return null; }
             buttonMic.image.sprite = spriteRenderer.sprite;
         }
         else

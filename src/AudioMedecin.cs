@@ -31,7 +31,7 @@ public class AudioMedecin : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!Input.GetKey(KeyCode.Space) && audioSource.transform.gameObject.activeInHierarchy) { while (!(Microphone.GetPosition(micro) > 0)) { } audioSource.mute = true; }
-        else{ while(!(Microphone.GetPosition(micro) > 0)) { } audioSource.mute = false; }
+        if (!Input.GetKey(KeyCode.Space) && audioSource.transform.gameObject.activeInHierarchy) { audioSource.mute = true; }
+        else{ audioSource.mute = false; }
     }
 }

@@ -690,8 +690,8 @@ public class MenuController : MonoBehaviour {
         // used a moment before.
         this.nameTest = viewChoiceTest.getTestSelected();
         string filePath = String.Empty;
-        // Names not listed here, such as "TUG cognitif-2" and the static-position tests, leave
-        // audio.clip as the pre-wagon clip, so that clip plays again before the main instructions.
+        // Names not listed here, such as "TUG cognitif-2" and the static-position tests, have no
+        // instructions of their own: the main instructions follow at once.
         switch (nameTest)
         {
             case "TUG classique":
@@ -725,7 +725,9 @@ public class MenuController : MonoBehaviour {
                 yield return www;
                 audio.clip = www.GetAudioClip();
                 break;
-            default: break;
+            default:
+                StartCoroutine(LancerConsignePrincipale());
+                yield break;
         }
         audio.Play();
         yield return new WaitForSeconds(audio.clip.length);

@@ -143,7 +143,7 @@ public class TugControllerAuto : MonoBehaviour {
 				// the t values add up to the total time.
 				t2 = Time.time-t1-startTime;
 				turnTransform = playerTransform.position.x - trainTransform.position.x;
-			} else if (passBy31 && !turn && Mathf.Abs(Mathf.Abs(playerTransform.eulerAngles.y) - (Mathf.Abs(standardRotation) + 180))< 5) {
+			} else if (passBy31 && !turn && Mathf.Abs(Mathf.DeltaAngle(playerTransform.eulerAngles.y, standardRotation + 180))< 5) {
 
 				turn = true;
 				turnToggle.isOn = true;

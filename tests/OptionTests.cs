@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -69,5 +70,9 @@ public class SoundTests : SceneTest
         Assert.Equal("False", Get("MenuController.audioCube.audioSource.mute"));
         Run("wait 0.1");
         Assert.Equal("True", Get("MenuController.audioCube.audioSource.mute"));
+
+        // Another microphone chosen in the options, not recording yet, holds no frame up.
+        Assert.True(Task.Run(() => Run("set ViewOption.listMicro.captionText.text Micro USB", "call ViewOption.setMicro", "key Space 0.5")).Wait(10000));
+        Assert.Equal("False", Get("MenuController.audioCube.audioSource.mute"));
     }
 }

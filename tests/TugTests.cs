@@ -83,6 +83,19 @@ public class TugTests : PatientTest
     }
 
     [Fact]
+    public void A_walk_started_on_any_heading_sees_the_turn()
+    {
+        Calibrate();
+        Run("set TugControllerAuto.playerTransform.eulerAngles 0,270,0");
+        StartTest(0);
+        Run("walk 0,1.6,0 1", "walk 3.5,1.6,0 3", "set TugControllerAuto.playerTransform.eulerAngles 0,90,0", "wait 0.5",
+            "walk 0,1.6,0 3", "set TugControllerAuto.playerTransform.eulerAngles 0,270,0", "walk 0,0.8,0 1", "wait 0.1");
+
+        Assert.Equal("True", Get("ViewGrill.toggle7.isOn"));
+        Assert.Equal("5", Get("ViewGrill.score.text"));
+    }
+
+    [Fact]
     public void The_grid_is_saved_into_the_folder_or_dropped()
     {
         Calibrate();

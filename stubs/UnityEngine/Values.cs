@@ -175,6 +175,8 @@ namespace UnityEngine
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Clamp01(float f) => Math.Clamp(f, 0f, 1f);
+        /// <summary>The shortest signed difference from current to target, in degrees (-180 to 180).</summary>
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360f + 540f) % 360f - 180f;
     }
 
     public static class Random
