@@ -95,8 +95,7 @@ public class Courbe : MonoBehaviour
         tugController = GetComponent<TugControllerAuto>();
 
 
-        // This first texture is 490 wide, while drawing and the clipping in DrawLine assume 512.
-        Texture2D texture = new Texture2D(490, 256);
+        Texture2D texture = new Texture2D(512, 256);
         graduation(texture);
         dep = false;
     }
@@ -385,9 +384,8 @@ public class Courbe : MonoBehaviour
     // méthodes de calcul des caractéristiques
     public float getAmpliMax()
     {
-        // Starts from the first sample, so an empty pos throws here. Only phases whose toggle is
-        // on are scanned, and the amplitude is the absolute z offset.
-        float res = Mathf.Abs(pos[0].z);
+        // Only phases whose toggle is on are scanned, and the amplitude is the absolute z offset.
+        float res = 0f;
         if (lever.isOn)
         {
             for (int i = 0; i < (int)((pos.Count) * t1 / t5) - 1; i++)
@@ -445,6 +443,7 @@ public class Courbe : MonoBehaviour
     public int getFrequence()
     {
         int res = 0;
+        dep = false;
 
         if (lever.isOn)
         {
@@ -452,8 +451,8 @@ public class Courbe : MonoBehaviour
             {
                 // A crossing is counted once on leaving the band (|z| in units times 100 compared
                 // to confort); it is not counted again until the value comes back under the band.
-                // The state is kept in the field dep, so it carries from one phase to the next and
-                // from one call to the next until petitReset clears it.
+                // The state is kept in the field dep, so it carries from one phase to the next; each
+                // call starts inside the band.
                 if (Mathf.Abs(pos[i].z) * 100f > confort && dep == false)
                 {
                     res++;

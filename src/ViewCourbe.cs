@@ -83,11 +83,11 @@ public class ViewCourbe : MonoBehaviour {
                 else
                 {
                     // Scales by 100 and keeps two decimals by truncating, not rounding: 0.123456
-                    // gives floor(1234.56)/100 = 12.34 cm.
+                    // gives floor(1234.56)/100 = 12.34 cm. Areas scale by 10000 to cm².
                     ampli.text = (Mathf.Floor(courbe.getAmpliMax() * 10000) / 100).ToString() + " cm";
                     frequ.text = courbe.getFrequence().ToString();
-                    aire.text = (Mathf.Floor(courbe.getAire() * 10000) / 100).ToString() + " cm²";
-                    lePetitDernier.text = (Mathf.Floor(courbe.getAireConfort() * 10000) / 100).ToString() + " cm²";
+                    aire.text = (Mathf.Floor(courbe.getAire() * 1000000) / 100).ToString() + " cm²";
+                    lePetitDernier.text = (Mathf.Floor(courbe.getAireConfort() * 1000000) / 100).ToString() + " cm²";
                 }
                 
             }
@@ -100,8 +100,7 @@ public class ViewCourbe : MonoBehaviour {
         string temp = input.text;
         if (temp.Equals(string.Empty))
         {
-            // The default name already ends in ".png", and the extension is appended again below.
-            temp = "Ceciestunnompardefaut.png.png";
+            temp = "Ceciestunnompardefaut";
         }
         Texture2D tex = courbe.courbe.sprite.texture;
         byte[] bytes = tex.EncodeToPNG();

@@ -43,7 +43,7 @@ public class ViewCourbesGlobales : MonoBehaviour
     private void Awake()
     {
         tugController = GetComponent<TugControllerAuto>();
-        Texture2D texture = new Texture2D(490, 256);
+        Texture2D texture = new Texture2D(512, 256);
         graduation(texture);
         dep = false;
        
@@ -101,8 +101,8 @@ public class ViewCourbesGlobales : MonoBehaviour
     }
     
     public void setTimesPos(Times times){
-        // t1..t5 are cumulative phase end times, so every phase is a slice of 0..t5. Only the last
-        // curve passed in sets them, and every later statistic uses them.
+        // t1..t5 are cumulative phase end times, so every phase is a slice of 0..t5. Each curve
+        // drawn or measured sets them to its own times first.
         t1 = times.standUp;
         t2 = times.standUp + times.passBy31;
         t3 = times.standUp + times.passBy31 + times.turn;
@@ -121,7 +121,7 @@ public class ViewCourbesGlobales : MonoBehaviour
         string name = input.text;
         if (name.Equals(string.Empty))
         {
-            name = "Ceciestunnompardefautglobal.png.png";
+            name = "Ceciestunnompardefautglobal";
         }
         Texture2D tex = courbe.sprite.texture;
         byte[] bytes = tex.EncodeToPNG();
@@ -218,18 +218,19 @@ public class ViewCourbesGlobales : MonoBehaviour
             frequ.text = "Pas disponible";
             aire.text = "Pas disponible";
             lePetitDernier.text = "Pas disponible";
-        } else if(!lever.isOn && !aller.isOn && !demiTour.isOn && !retour.isOn && !sasseoir.isOn) {
+        } else if(courbes.Count == 0 || !lever.isOn && !aller.isOn && !demiTour.isOn && !retour.isOn && !sasseoir.isOn) {
             ampli.text = "Pas de courbes";
             frequ.text = "Pas de courbes";
             aire.text = "Pas de courbes";
             lePetitDernier.text = "Pas de courbes";
         } else {
             // Values are in units of 1, shown in cm with two decimals: 0.12345 × 10000 = 1234.5,
-            // floored to 1234, then /100 gives 12.34.
+            // floored to 1234, then /100 gives 12.34. Areas are in square units, so cm² take
+            // 10000 more: 0.0012345 × 1000000, floored, /100 gives 12.34.
             ampli.text = Mathf.Floor(getAmpliMaxMoy(courbes) * 10000) / 100f + " cm";
             frequ.text = getFrequence(courbes) + "";
-            aire.text = Mathf.Floor(getAire(courbes) * 10000) / 100f + " cm²";
-            lePetitDernier.text = Mathf.Floor(getAireConfort(courbes) * 10000) / 100f + " cm²";
+            aire.text = Mathf.Floor(getAire(courbes) * 1000000) / 100f + " cm²";
+            lePetitDernier.text = Mathf.Floor(getAireConfort(courbes) * 1000000) / 100f + " cm²";
         }
     }
     public void DrawAllCourbes()
@@ -242,19 +243,20 @@ public class ViewCourbesGlobales : MonoBehaviour
         Texture2D texture = new Texture2D(512, 256);
 
         List<Times> t = new List<Times>();
-        // When a filter toggle is on but its input is empty, no branch matches and t stays empty.
-        // setTexts then divides by a count of zero.
+        // When a filter toggle is on but its input is empty or not a number, no branch matches and
+        // t stays empty; setTexts then shows that there is no curve.
+        float sup, inf;
         if (!visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn) {
             // With no filter active, the bounds -1 and 9998 act as an open range.
             t = linq.getPosInfSup(s, l, -1f, 9998f, visuGlobale.getFolders());
-        } else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty)
+        } else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup))
         {
-            t = linq.getPosSup(s, l, float.Parse(visuGlobale.SupInput.text), visuGlobale.getFolders());
-        } else if(!visuGlobale.SupToggle.isOn &&  visuGlobale.InfToggle.isOn && visuGlobale.InfInput.text != string.Empty) {
-            t = linq.getPosInf(s, l, float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
-        } else if (visuGlobale.SupToggle.isOn &&  visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty && visuGlobale.InfInput.text != string.Empty)
+            t = linq.getPosSup(s, l, sup, visuGlobale.getFolders());
+        } else if(!visuGlobale.SupToggle.isOn &&  visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.InfInput.text, out inf)) {
+            t = linq.getPosInf(s, l, inf, visuGlobale.getFolders());
+        } else if (visuGlobale.SupToggle.isOn &&  visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup) && float.TryParse(visuGlobale.InfInput.text, out inf))
         {
-            t = linq.getPosInfSup(s, l, float.Parse(visuGlobale.SupInput.text), float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
+            t = linq.getPosInfSup(s, l, sup, inf, visuGlobale.getFolders());
         }
         for (int i = 0; i < t.Count; i++) {
             drawCourbePos(texture, t[i]);
@@ -339,9 +341,9 @@ public class ViewCourbesGlobales : MonoBehaviour
         float ampliMaxMoy = 0f;
         for (int i = 0; i < courbes.Count; i++)
         {
-            // Each curve's peak starts from its first sample, even if that sample lies outside the
-            // selected phases.
-            ampliMax = Mathf.Abs(courbes[i].pos[0].z);
+            setTimesPos(courbes[i]);
+            // Each curve's peak is taken over the samples of the selected phases only.
+            ampliMax = 0f;
             for (int j = 0; j < etapeDuTourDeFrance.Count; j++)
             {
                 switch (etapeDuTourDeFrance[j])
@@ -388,6 +390,7 @@ public class ViewCourbesGlobales : MonoBehaviour
         float tmax = 0f;
         for (int i = 0; i < courbes.Count; i++)
         {
+            setTimesPos(courbes[i]);
             // dep is reset for each curve, so an excursion is never carried over from the previous
             // patient.
             dep = false;
@@ -445,6 +448,7 @@ public class ViewCourbesGlobales : MonoBehaviour
         float aireMoy = 0f;
         for (int i = 0; i < courbes.Count; i++)
         {
+            setTimesPos(courbes[i]);
             dep = false;
             aire = 0;
             for (int j = 0; j < etapeDuTourDeFrance.Count; j++)
@@ -510,6 +514,7 @@ public class ViewCourbesGlobales : MonoBehaviour
         float aireMoy = 0f;
         for (int i = 0; i < courbes.Count; i++)
         {
+            setTimesPos(courbes[i]);
             dep = false;
             aire = 0;
             for (int j = 0; j < etapeDuTourDeFrance.Count; j++)

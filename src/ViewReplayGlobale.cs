@@ -205,20 +205,21 @@ public class ViewReplayGlobale : MonoBehaviour {
 
 		List<Times> alltimes = new List<Times>();
 		// With neither filter on, the bounds -1 and 9998 let every recording through. A filter
-		// that is on but empty selects nothing.
+		// that is on but empty, or not a number, selects nothing.
+		float sup, inf;
 		if (!visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn) {
 			alltimes = linq.getPosInfSup(listTest, listEtape, -1, 9998, visuGlobale.getFolders());
 		}
 
-		else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty) {
-			alltimes = linq.getPosSup(listTest, listEtape, float.Parse(visuGlobale.SupInput.text), visuGlobale.getFolders());
+		else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup)) {
+			alltimes = linq.getPosSup(listTest, listEtape, sup, visuGlobale.getFolders());
 		}
 
-		else if (!visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && visuGlobale.InfInput.text != string.Empty) {
-			alltimes = linq.getPosInf(listTest, listEtape, float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
+		else if (!visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.InfInput.text, out inf)) {
+			alltimes = linq.getPosInf(listTest, listEtape, inf, visuGlobale.getFolders());
 		}
-		else if (visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty && visuGlobale.InfInput.text != string.Empty) {
-			alltimes = linq.getPosInfSup(listTest, listEtape, float.Parse(visuGlobale.SupInput.text), float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
+		else if (visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup) && float.TryParse(visuGlobale.InfInput.text, out inf)) {
+			alltimes = linq.getPosInfSup(listTest, listEtape, sup, inf, visuGlobale.getFolders());
 		}
 		maxLength = 0;
 		getMaxPos(alltimes);
@@ -230,6 +231,11 @@ public class ViewReplayGlobale : MonoBehaviour {
 		for (int i = 0; i < alltimes.Count; i++) {
 			StartCoroutine(placePointPlay(alltimes[i]));
 		}
+		// With no recording selected no coroutine ends the replay, so it ends here and the next
+		// play starts afresh.
+		if (alltimes.Count == 0) {
+			playEnd = true;
+		}
 		
 	}
 
@@ -239,9 +245,9 @@ public class ViewReplayGlobale : MonoBehaviour {
 		Vector3[] pos = timesNewRoman.pos;
 
 		Color color = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
-		// t1..t5 are fields shared by every coroutine. Each coroutine overwrites them here, so the
-		// phase boundaries come from the last recording started.
-		setTimes(timesNewRoman);
+		// The phase times are this recording's own: the fields t1..t5 are shared by every
+		// coroutine replaying at once.
+		float t1 = timesNewRoman.standUp, t2 = timesNewRoman.passBy31, t3 = timesNewRoman.turn, t4 = timesNewRoman.passBy32, t5 = timesNewRoman.sitDown;
 
 		// 125.70 splits the two walkways: a start left of it uses the door camera and a slider
 		// range on the negative side.
@@ -383,17 +389,18 @@ public class ViewReplayGlobale : MonoBehaviour {
 		List<string> listTest = visuGlobale.updateListTest();
 		List<string> listEtape = visuGlobale.updateListEtape();
 		List<Times> alltimes = new List<Times>();
+		float sup, inf;
 		if (!visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn) {
 			alltimes = linq.getPosInfSup(listTest, listEtape, -1, 9998, visuGlobale.getFolders());
 		}
-		else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty) {
-			alltimes = linq.getPosSup(listTest, listEtape, float.Parse(visuGlobale.SupInput.text), visuGlobale.getFolders());
+		else if (visuGlobale.SupToggle.isOn && !visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup)) {
+			alltimes = linq.getPosSup(listTest, listEtape, sup, visuGlobale.getFolders());
 		}
-		else if (!visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && visuGlobale.InfInput.text != string.Empty) {
-			alltimes = linq.getPosInf(listTest, listEtape, float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
+		else if (!visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.InfInput.text, out inf)) {
+			alltimes = linq.getPosInf(listTest, listEtape, inf, visuGlobale.getFolders());
 		}
-		else if (visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && visuGlobale.SupInput.text != string.Empty && visuGlobale.InfInput.text != string.Empty) {
-			alltimes = linq.getPosInfSup(listTest, listEtape, float.Parse(visuGlobale.SupInput.text), float.Parse(visuGlobale.InfInput.text), visuGlobale.getFolders());
+		else if (visuGlobale.SupToggle.isOn && visuGlobale.InfToggle.isOn && float.TryParse(visuGlobale.SupInput.text, out sup) && float.TryParse(visuGlobale.InfInput.text, out inf)) {
+			alltimes = linq.getPosInfSup(listTest, listEtape, sup, inf, visuGlobale.getFolders());
 		}
 
 		for (int h = 0; h < alltimes.Count; h++) {
@@ -483,11 +490,11 @@ public class ViewReplayGlobale : MonoBehaviour {
 				j++;
 
 			}
-
-			play = false;
-			playEnd = true;
-			spriteRenderer.sprite = Resources.Load<Sprite>("play");
-			button.image.sprite = spriteRenderer.sprite;
 		}
+
+		play = false;
+		playEnd = true;
+		spriteRenderer.sprite = Resources.Load<Sprite>("play");
+		button.image.sprite = spriteRenderer.sprite;
 	}
 }

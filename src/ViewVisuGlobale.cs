@@ -24,6 +24,7 @@ public class ViewVisuGlobale : MonoBehaviour {
 	private bool switchPR = true;
 	private bool histoG=false;
 	private List<RectTransform> listDesPatients = new List<RectTransform>();
+	private List<DynamicFolder> listDesDossiers = new List<DynamicFolder>();
 	public Image imageHisto;
 	private Color grisPasBeau = new Color(0.85f, 0.85f, 0.85f);
 	private List<DynamicFolder> listSup = new List<DynamicFolder>();
@@ -163,6 +164,7 @@ public class ViewVisuGlobale : MonoBehaviour {
 		string name, firstname;
 		List<DynamicFolder> listFolders = requeteLinK.searchFolder (barreRecherche.text);
 		dynamicFolders = new DynamicFolders (listFolders);
+		listDesDossiers = listFolders;
 		RectTransform patients = Content.GetComponent<RectTransform> ();
 		listDesPatients = new List<RectTransform> ();
 		// Resets height to the base of 5 before rows are rebuilt; addPatient then adds 26.5 per
@@ -179,8 +181,8 @@ public class ViewVisuGlobale : MonoBehaviour {
 			Text texteLabel = patient.GetComponentInChildren<Text> ();
 			name = TestChiffrage.DecryptString (listFolders [i].name, "<encryption-key>");
 			firstname = TestChiffrage.DecryptString (listFolders [i].firstname, "<encryption-key>");
-			// Shown as "NAME Firstname"; updatePatient splits this label on spaces, so names
-			// containing spaces will not round-trip. An empty first name makes Substring throw.
+			// Shown as "NAME Firstname"; row i stands for listDesDossiers[i]. An empty first name
+			// makes Substring throw.
 			texteLabel.text = name.ToUpper () + " " + firstname.Substring(0,1).ToUpper() + firstname.Substring(1, firstname.Length-1);
 			patient.transform.SetParent (Content.transform, false);
 			addPatient(patient);
@@ -194,9 +196,8 @@ public class ViewVisuGlobale : MonoBehaviour {
 	}
 	
 	private List<DynamicFolder> updateListSup(List<DynamicFolder> listSup, string nameTest, string etape){
-		if (!SupInput.text.Equals (string.Empty)) {
-			// float.Parse follows the current culture and throws on non-numeric text.
-			float sup = float.Parse (SupInput.text);
+		// An empty field, or one that is not a number, adds no patient.
+		if (float.TryParse (SupInput.text, out float sup)) {
 			// Uses every selected test and step, not nameTest/etape, so each call in
 			// calculateState repeats the same query.
 			List<DynamicFolder> oldsup = requeteLinK.getPatientsSup (updateListTest (), updateListEtape (), sup, dynamicFolders);
@@ -210,14 +211,11 @@ public class ViewVisuGlobale : MonoBehaviour {
 			}
 			return listSup;
 		}
-		// Returning null replaces listSup; makeStatistic then reads listSup.Count when the toggle
-		// is on and the field is empty.
-		return null;
+		return listSup;
 	}
 	
 	private List<DynamicFolder> updateListInf(List<DynamicFolder> listInf, string nameTest, string etape){
-		if (!InfInput.text.Equals (string.Empty)) {
-			float inf = float.Parse (InfInput.text);
+		if (float.TryParse (InfInput.text, out float inf)) {
 			List<DynamicFolder> oldinf = requeteLinK.getPatientsInf (updateListTest (), updateListEtape (), inf, dynamicFolders);
 			for (int i = 0; i < oldinf.Count; i++) {
 				if (!listInf.Contains (oldinf [i]))
@@ -227,7 +225,7 @@ public class ViewVisuGlobale : MonoBehaviour {
 			}
 			return listInf;
 		}
-		return null;
+		return listInf;
 	}
 	
 	public List<string> updateListTest(){
@@ -390,13 +388,8 @@ public class ViewVisuGlobale : MonoBehaviour {
 		dynamicFolders = new DynamicFolders ();
 		for (int i=0; i<listDesPatients.Count; i++) {
 			Toggle toggle = listDesPatients[i].GetComponent<Toggle> ();
-			Text toggleText = toggle.GetComponentInChildren<Text>();
-			// The label is "NAME Firstname", so index 0 is the surname even though it is stored in
-			// firstname; getFolder receives them in that order.
-			string firstname = toggleText.text.Split(new char[]{' '})[0].ToLower();
-			string name = toggleText.text.Split(new char[]{' '})[1].ToLower();
 			if(toggle.isOn){
-				dynamicFolders.addFolder(requeteLinK.getFolder(firstname, name));
+				dynamicFolders.addFolder(listDesDossiers[i]);
 				// Runs after each addition so the folders array stays in step with the list.
 				dynamicFolders.transformListArray();
 			}

@@ -232,11 +232,11 @@ public class requestesLinQ: MonoBehaviour
     public float getMax(List<string> testName, List<string> etapes, DynamicFolders folders)
     {
         float val = 0;
-        for (int i = 0; i < dynamicFolders.folders.Length; i++)
+        for (int i = 0; i < folders.folders.Length; i++)
         {
             for (int j = 0; j < testName.Count; j++)
             {
-                Test test = getTest(testName[j], dynamicFolders.folders[i]);
+                Test test = getTest(testName[j], folders.folders[i]);
                 if (test != null)
                 {
                     for (int k = 0; k < test.times.Length; k++)
@@ -314,7 +314,7 @@ public class requestesLinQ: MonoBehaviour
                                 value += test.times[k].sitDown;
                             }
                         }
-                        if (value > valMin)
+                        if (value > valMin && !res.Contains(dynamicFolders.folders[i]))
                         {
                             res.Add(dynamicFolders.folders[i]);
                             break;
@@ -515,7 +515,7 @@ public class requestesLinQ: MonoBehaviour
                                 value += test.times[k].sitDown;
                             }
                         }
-                        if (value <= valMax)
+                        if (value <= valMax && !res.Contains(dynamicFolders.folders[i]))
                         {
                             res.Add(dynamicFolders.folders[i]);
                             break;

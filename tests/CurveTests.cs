@@ -17,9 +17,10 @@ public class CurveTests : PatientTest
 
         Assert.Equal("20 cm", Get("ViewCourbe.ampli.text"));
         Assert.Equal("2", Get("ViewCourbe.frequ.text"));
-        Assert.Equal("70 cm²", Get("ViewCourbe.aire.text"));
-        // By hand 17.5: each way, two triangles 0.875 m long and 0.1 m outside the band; the samples miss the peak and the figure is floored.
-        Assert.Equal("17.49 cm²", Get("ViewCourbe.lePetitDernier.text"));
+        // By hand 0.7 m²: each way, a triangle 3.5 m long and 0.2 m high.
+        Assert.Equal("7000 cm²", Get("ViewCourbe.aire.text"));
+        // By hand 1750 cm²: each way, two triangles 0.875 m long and 0.1 m outside the band; the samples miss the peak and the figure is floored.
+        Assert.Equal("1749.99 cm²", Get("ViewCourbe.lePetitDernier.text"));
         Run("call ViewCourbe.swicthVue", "call ViewCourbe.draw");
         Assert.Equal("Pas disponible pour cette vue", Get("ViewCourbe.ampli.text"));
 

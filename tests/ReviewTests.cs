@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Two patients' saved results: Dupont TUG classique 10 s and 14 s (a path twice as long), TUG Porte 12 s; Martin TUG classique 8 s.</summary>
@@ -43,12 +44,18 @@ public class ReviewTests : ReviewTest
         Assert.Contains("supérieur : 1 patient(s)", text);
         Assert.Contains("inférieur : 1 patient(s)", text);
         Assert.Contains("DUPONT Jean\tTUG classique :\n\t\t Lever : 1.5s ", text);
+        Run("set ViewVisuGlobale.SupInput.text", "call ViewVisuGlobale.makeStatistic");
+        Assert.Contains("supérieur : 0 patient(s)", Get("ViewVisuGlobale.testText.text"));
 
         Run("call ViewVisuGlobale.swicthHisto", "call ViewVisuGlobale.createHistogramm");
 
         string[] counts = Enumerable.Range(0, 6).Select(i => Get($"ViewVisuGlobale.textListNb[{i}].text")).ToArray();
         Assert.Equal(new[] { "0", "0", "0", "1", "1", "2" }, counts);
         Assert.Equal("14", Get("ViewVisuGlobale.textList[6].text"));
+        // With Dupont unticked, the bins run up to Martin's 8 s.
+        ((RectTransform)Host.Value("ViewVisuGlobale.Content")).GetChild(0).GetComponent<Toggle>().isOn = false;
+        Run("call ViewVisuGlobale.createHistogramm");
+        Assert.Equal("8", Get("ViewVisuGlobale.textList[6].text"));
     }
 
     [Fact]
@@ -58,6 +65,10 @@ public class ReviewTests : ReviewTest
 
         Assert.Equal("20 cm", Get("ViewCourbesGlobales.ampli.text"));
         Assert.Equal("1", Get("ViewCourbesGlobales.frequ.text"));
+        // Stand-up alone, each walk cut by its own times, 0.02 m² a segment: Dupont 3, 10 and 5 segments, Martin 4, averaged.
+        Run("set ViewCourbesGlobales.aller.isOn false", "set ViewCourbesGlobales.demiTour.isOn false", "set ViewCourbesGlobales.retour.isOn false",
+            "set ViewCourbesGlobales.sasseoir.isOn false", "call ViewCourbesGlobales.DrawAllCourbes");
+        Assert.Equal("1100 cm²", Get("ViewCourbesGlobales.aire.text"));
         Run("set ViewCourbesGlobales.input.text tous", "call MenuController.saveCourbesGlobales");
         Assert.True(File.Exists(Path.Combine(data, "Courbes", "tous.png")));
     }
@@ -67,6 +78,9 @@ public class ReviewTests : ReviewTest
     {
         Run("call MenuController.activeReplayGlobalVisu", "call ViewReplayGlobale.setPlay", "wait 1");
         Assert.True(float.Parse(Get("ViewReplayGlobale.slider.value")) > 0);
+        // Each walk's stand-up line is its own share of its points: 1/10 of 40, 2/14 of 80, 1/8 of 40.
+        int[] standUp = Enumerable.Range(0, 3).Select(i => ((GameObject)Host.Value($"ViewReplayGlobale.point[{i}]")).GetComponent<LineRenderer>().positionCount).ToArray();
+        Assert.Equal(new[] { 4, 11, 5 }, standUp);
 
         Run("wait 2");
 
@@ -77,6 +91,35 @@ public class ReviewTests : ReviewTest
         Assert.True(float.Parse(Get("ViewReplayGlobale.slider.value")) > 0.1f);
         Run("call MenuController.deactiveReplayGlobalVisu");
         Assert.Equal("True", Get("MenuController.visuGlobale.activeSelf"));
+    }
+}
+
+public class ReviewFilterTests : ReviewTest
+{
+    [Fact]
+    public void A_filter_that_selects_nothing_leaves_the_replay_ready_to_play()
+    {
+        Run("call MenuController.activeReplayGlobalVisu", "set ViewVisuGlobale.InfToggle.isOn true");
+        foreach (string bound in new[] { "abc", "" })
+        {
+            Run("set ViewVisuGlobale.InfInput.text " + bound, "call ViewReplayGlobale.setPlay");
+            Assert.Equal("True", Get("ViewReplayGlobale.playEnd"));
+        }
+
+        Run("set ViewVisuGlobale.InfToggle.isOn false", "call ViewReplayGlobale.setPlay", "wait 3");
+
+        // Three walks, five lines each.
+        Assert.Equal("15", Get("ViewReplayGlobale.point.Count"));
+    }
+
+    [Fact]
+    public void A_patient_whose_name_has_a_space_is_reviewed()
+    {
+        Run("call MenuController.activateMenuCreateDossier", "set AttributesController.nameController.value.text de gaulle",
+            "set AttributesController.firstNameController.value.text charles", "call MenuController.createFolder",
+            "call MenuController.activeVisuGlobale", "call ViewVisuGlobale.searchPatient", "call ViewVisuGlobale.makeStatistic");
+
+        Assert.Contains("DE GAULLE Charles\tTUG classique", Get("ViewVisuGlobale.testText.text"));
     }
 }
 
@@ -102,6 +145,10 @@ public class ReviewRuleTests : ReviewTest
         Assert.Single(Linq.getPatientsSup(classique, allSteps, 13.9f, All));
         Assert.Equal(2, Linq.getPatientsInf(classique, allSteps, 10, All).Count);
         Assert.Single(Linq.getPatientsInf(classique, allSteps, 9.9f, All));
+        // Dupont passes in both tests and is listed once.
+        List<string> both = new List<string> { "TUG classique", "TUG Porte" };
+        Assert.Equal(2, Linq.getPatientsSup(both, allSteps, 5, All).Count);
+        Assert.Equal(2, Linq.getPatientsInf(both, allSteps, 20, All).Count);
     }
 
     [Fact]
