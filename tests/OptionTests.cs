@@ -63,7 +63,7 @@ public class SoundTests : SceneTest
     }
 
     [Fact]
-    public void The_doctors_voice_passes_only_while_space_is_held()
+    public async Task The_doctors_voice_passes_only_while_space_is_held()
     {
         Assert.Equal("True", Get("MenuController.audioCube.audioSource.mute"));
         Run("key Space 0.5");
@@ -72,7 +72,8 @@ public class SoundTests : SceneTest
         Assert.Equal("True", Get("MenuController.audioCube.audioSource.mute"));
 
         // Another microphone chosen in the options, not recording yet, holds no frame up.
-        Assert.True(Task.Run(() => Run("set ViewOption.listMicro.captionText.text Micro USB", "call ViewOption.setMicro", "key Space 0.5")).Wait(10000));
+        Task frames = Task.Run(() => Run("set ViewOption.listMicro.captionText.text Micro USB", "call ViewOption.setMicro", "key Space 0.5"));
+        Assert.Same(frames, await Task.WhenAny(frames, Task.Delay(10000)));
         Assert.Equal("False", Get("MenuController.audioCube.audioSource.mute"));
     }
 }
