@@ -63,20 +63,6 @@ public class FolderTests : SceneTest
     }
 
     [Fact]
-    public void A_folder_changed_through_the_database_is_saved()
-    {
-        SignIn();
-        Run("call MenuController.activateMenuCreateDossier", "set AttributesController.nameController.value.text Dupont",
-            "set AttributesController.firstNameController.value.text jean", "call MenuController.createFolder");
-        DynamicFolder copy = new DynamicFolder(TestChiffrage.EncryptString("dupont", "<encryption-key>"), TestChiffrage.EncryptString("jean", "<encryption-key>"));
-        copy.setHeigth(1.7f);
-
-        Script<DataBaseDynamicFolder>().modifyFolder(copy);
-
-        Assert.Contains("\"heigth\":1.7,", File.ReadAllText(Path.Combine(data, "dossiers.json")));
-    }
-
-    [Fact]
     public void Attribute_and_folder_checks_show_their_message_and_save_nothing()
     {
         SignIn();

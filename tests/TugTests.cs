@@ -23,11 +23,11 @@ public abstract class PatientTest : SceneTest
         Run("walk 0,1.6,0 1", "walk 3.5,1.6,0 2", "walk 0,1.6,0 2", "walk 0,0.8,0 1", "wait 0.1");
     }
 
-    /// <summary>Stands up, walks 3.5 m, turns, walks back, sits down; "wait" may sway sideways.</summary>
-    protected void Walk(float sway = 0)
+    /// <summary>Stands up, walks 3.5 m, turns, walks back, sits down, from that heading; "wait" may sway sideways.</summary>
+    protected void Walk(float sway = 0, int heading = 0)
     {
-        Run("walk 0,1.6,0 1", $"walk 1.75,1.6,{sway} 1.5", "walk 3.5,1.6,0 1.5", "set TugControllerAuto.playerTransform.eulerAngles 0,180,0", "wait 0.5",
-            $"walk 1.75,1.6,{-sway} 1.5", "walk 0,1.6,0 1.5", "set TugControllerAuto.playerTransform.eulerAngles 0,0,0", "walk 0,0.8,0 1", "wait 0.1");
+        Run("walk 0,1.6,0 1", $"walk 1.75,1.6,{sway} 1.5", "walk 3.5,1.6,0 1.5", $"set TugControllerAuto.playerTransform.eulerAngles 0,{(heading + 180) % 360},0", "wait 0.5",
+            $"walk 1.75,1.6,{-sway} 1.5", "walk 0,1.6,0 1.5", $"set TugControllerAuto.playerTransform.eulerAngles 0,{heading},0", "walk 0,0.8,0 1", "wait 0.1");
     }
 
     protected string Saved() => File.ReadAllText(Path.Combine(data, "dossiers.json"));
@@ -65,6 +65,17 @@ public class TugTests : PatientTest
     }
 
     [Fact]
+    public void A_folder_changed_through_the_database_is_saved()
+    {
+        DynamicFolder copy = new DynamicFolder(TestChiffrage.EncryptString("dupont", "<encryption-key>"), TestChiffrage.EncryptString("jean", "<encryption-key>"));
+        copy.setHeigth(1.7f);
+
+        Script<DataBaseDynamicFolder>().modifyFolder(copy);
+
+        Assert.Contains("\"heigth\":1.7,", Saved());
+    }
+
+    [Fact]
     public void A_walk_is_timed_phase_by_phase_and_scored()
     {
         Calibrate();
@@ -88,8 +99,7 @@ public class TugTests : PatientTest
         Calibrate();
         Run("set TugControllerAuto.playerTransform.eulerAngles 0,270,0");
         StartTest(0);
-        Run("walk 0,1.6,0 1", "walk 3.5,1.6,0 3", "set TugControllerAuto.playerTransform.eulerAngles 0,90,0", "wait 0.5",
-            "walk 0,1.6,0 3", "set TugControllerAuto.playerTransform.eulerAngles 0,270,0", "walk 0,0.8,0 1", "wait 0.1");
+        Walk(heading: 270);
 
         Assert.Equal("True", Get("ViewGrill.toggle7.isOn"));
         Assert.Equal("5", Get("ViewGrill.score.text"));
