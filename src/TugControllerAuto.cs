@@ -128,15 +128,15 @@ public class TugControllerAuto : MonoBehaviour {
 		}else if (testCanBegin) {
 
 			// Start is detected once the player moves more than 0.1 from the starting offset.
-			if ( !testBegin && Vector3.Distance (initialPosition, playerTransform.position - trainTransform.position) > 0.100000) {
+			if ( !testBegin && Vector3.Distance (initialPosition, playerTransform.position - trainTransform.position) > 0.1) {
 				startTime = Time.time;
 				testBegin = true;
 				testBeginToggle.isOn = true;
-			} else if (testBegin && !standUp && Mathf.Abs(playerTransform.position.y - heigth)<0.060000) {
+			} else if (testBegin && !standUp && Mathf.Abs(playerTransform.position.y - heigth)<0.06) {
 				standUp = true;
 				standUpToggle.isOn = true;
 				t1 = Time.time-startTime;
-			} else if (standUp && !passBy31 && Mathf.Abs(playerTransform.position.x - 3.5f - trainTransform.position.x - standUpTransform)<0.100000f) {
+			} else if (standUp && !passBy31 && Mathf.Abs(playerTransform.position.x - 3.5f - trainTransform.position.x - standUpTransform)<0.1f) {
 				passBy31 = true;
 				passBy31Toggle.isOn = true;
 				// Each t is the duration of that step alone; earlier durations are subtracted, so
@@ -148,7 +148,7 @@ public class TugControllerAuto : MonoBehaviour {
 				turn = true;
 				turnToggle.isOn = true;
 				t3 = Time.time-t1-t2-startTime;
-			} else if (turn && !passBy32 && Mathf.Abs(playerTransform.position.x - trainTransform.position.x - turnTransform)>3.100000f) {
+			} else if (turn && !passBy32 && Mathf.Abs(playerTransform.position.x - trainTransform.position.x - turnTransform)>3.1f) {
 
 				passBy32 = true;
 				passBy32Toggle.isOn = true;
