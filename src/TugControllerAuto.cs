@@ -114,8 +114,8 @@ public class TugControllerAuto : MonoBehaviour {
 		return playerTransform.position - trainTransform.position;
 	}
 
-	public void setSensibilite(float bateau){
-		sensibilite = bateau;
+	public void setSensibilite(float sensibilite){
+		this.sensibilite = sensibilite;
 	}
 
 	// Update is called once per frame

@@ -47,9 +47,9 @@ public class TugControllerCalibrage : MonoBehaviour {
         endTest = false;
     }
 
-    public void setSensibilite(float bateau)
+    public void setSensibilite(float sensibilite)
     {
-        sensibilite = bateau;
+        this.sensibilite = sensibilite;
     }
 
     public void InitValue()
