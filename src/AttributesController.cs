@@ -108,10 +108,10 @@ public class AttributesController : MonoBehaviour
             listCryptedAlpha.Add(crypted);
         }
         GameObject attributAlpha = Instantiate(attributAlphaGO);
-        ViewAttributAlpha vuw = attributAlpha.GetComponent<ViewAttributAlpha>();
-        listAttributAlpha.Add(vuw);
-        vuw.attributName.text = name + " :";
-        vuw.setCrypted(crypted);
+        ViewAttributAlpha view = attributAlpha.GetComponent<ViewAttributAlpha>();
+        listAttributAlpha.Add(view);
+        view.attributName.text = name + " :";
+        view.setCrypted(crypted);
         attributAlpha.transform.SetParent(Content.transform, false);
         addAttribut(attributAlpha);
     }
@@ -127,10 +127,10 @@ public class AttributesController : MonoBehaviour
             listCryptedNum.Add(crypted);
         }
         GameObject attributNum = Instantiate(attributNumGO);
-        ViewAttributNum vuw = attributNum.GetComponent<ViewAttributNum>();
-        listAttributNum.Add(vuw);
-        vuw.setCrypted(crypted);
-        vuw.attributName.text = name + " :";
+        ViewAttributNum view = attributNum.GetComponent<ViewAttributNum>();
+        listAttributNum.Add(view);
+        view.setCrypted(crypted);
+        view.attributName.text = name + " :";
         attributNum.transform.SetParent(Content.transform, false);
         addAttribut(attributNum);
     }
