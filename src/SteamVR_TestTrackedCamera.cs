@@ -46,7 +46,7 @@ public class SteamVR_TestTrackedCamera : MonoBehaviour
         material.mainTexture = texture;
 
         // We need to know the texture width/height to compute the correct aspect ratio.
-        var aspect = (float)texture.width / (float)texture.height;
+        var aspect = (float)texture.width / texture.height;
         if (cropped)
         {
             var frameTextureBounds = source.frameBounds;

@@ -175,9 +175,8 @@ public class ViewOption : MonoBehaviour {
 	}
 	public void setSensi() {
 		sensi.text = sensiBarre.value.ToString();
-		float f = float.Parse(sensi.text);
 		// The slider works in percent and the controller takes a fraction: 25 becomes 0.25.
-		tugController.setSensibilite(f / 100f);
+		tugController.setSensibilite(float.Parse(sensi.text) / 100f);
 	}
 
 	public void setMicro() {

@@ -177,7 +177,7 @@ public class ViewVisuGlobale : MonoBehaviour {
 			Destroy (patients.transform.GetChild (j).gameObject);
 		}
 		for (int i = 0; i < listFolders.Count; i++) {
-			GameObject patient = Instantiate (listPatient) as GameObject;
+			GameObject patient = Instantiate (listPatient);
 			Text texteLabel = patient.GetComponentInChildren<Text> ();
 			name = TestChiffrage.DecryptString (listFolders [i].name, "<encryption-key>");
 			firstname = TestChiffrage.DecryptString (listFolders [i].firstname, "<encryption-key>");
@@ -190,9 +190,7 @@ public class ViewVisuGlobale : MonoBehaviour {
 	}
 
 	private float calculAverage(string nameTest, string etape){
-		float average = requeteLinK.getAverage (nameTest, etape, dynamicFolders);
-
-		return average;
+		return requeteLinK.getAverage (nameTest, etape, dynamicFolders);
 	}
 	
 	private List<DynamicFolder> updateListSup(List<DynamicFolder> listSup, string nameTest, string etape){
