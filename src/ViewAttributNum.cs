@@ -95,9 +95,8 @@ public class ViewAttributNum : MonoBehaviour
 
     public void activateErrorMessage()
     {
-        errorMessage.text = ("Erreur")
-;
-}
+        errorMessage.text = ("Erreur");
+    }
 
     public void initialize()
     {
